@@ -74,9 +74,16 @@ namespace ThinkBoard.Tests
         public void Dispose()
         {
             try { process.StandardInput.Close(); } catch (Exception) { }
-            if (!process.HasExited)
+            try
             {
-                process.Kill();
+                if (!process.HasExited)
+                {
+                    process.Kill();
+                }
+            }
+            catch (Exception) when (process.HasExited)
+            {
+                // It ended on its own between the check and the kill (the stand-in app ends when its stdin closes).
             }
             process.WaitForExit(5000);
         }
