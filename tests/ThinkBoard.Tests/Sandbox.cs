@@ -109,9 +109,13 @@ namespace ThinkBoard.Tests
         public static bool Shown(string namePattern) => Xdotool($"search --onlyvisible --name '{namePattern}'") == 0;
 
         /// <summary>Waits until a window whose name matches is shown, and lets it take the focus.</summary>
+        /// <remarks>
+        /// One xdotool waits on one connection (--sync) instead of one xdotool per poll: Xvfb may drop a client
+        /// that connects just as another disconnects, and the program waited for is connecting meanwhile.
+        /// </remarks>
         public static void WaitWindow(string namePattern)
         {
-            Assert.True(Running.Until(() => Shown(namePattern)), "no window " + namePattern);
+            Assert.True(Xdotool($"search --sync --onlyvisible --name '{namePattern}'") == 0, "no window " + namePattern);
             Thread.Sleep(500);
         }
 
@@ -119,15 +123,35 @@ namespace ThinkBoard.Tests
 
         public static void Type(string text) => Xdotool($"type '{text}'");
 
+        /// <summary>Runs xdotool; again when Xvfb dropped its connection, as it may when another client has just disconnected.</summary>
         static int Xdotool(string arguments)
         {
-            var info = new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            using (var process = Process.Start(info))
+            for (int attempt = 1; ; attempt++)
             {
-                process.StandardOutput.ReadToEnd();
-                process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                return process.ExitCode;
+                var info = new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+                var errors = new StringBuilder();
+                using (var process = new Process { StartInfo = info })
+                {
+                    process.OutputDataReceived += (sender, e) => { };
+                    process.ErrorDataReceived += (sender, e) => { if (e.Data != null) lock (errors) errors.AppendLine(e.Data); };
+                    process.Start();
+                    process.BeginOutputReadLine();
+                    process.BeginErrorReadLine();
+                    if (!process.WaitForExit(30000))
+                    {
+                        try { process.Kill(); } catch (Exception) when (process.HasExited) { }
+                        return -1;
+                    }
+                    process.WaitForExit();
+                    bool dropped;
+                    lock (errors) dropped = errors.ToString().Contains("Can't open display");
+                    if (process.ExitCode != 0 && dropped && attempt < 5)
+                    {
+                        Thread.Sleep(200);
+                        continue;
+                    }
+                    return process.ExitCode;
+                }
             }
         }
     }
