@@ -128,29 +128,18 @@ namespace ThinkBoard.Tests
         {
             for (int attempt = 1; ; attempt++)
             {
-                var info = new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-                var errors = new StringBuilder();
-                using (var process = new Process { StartInfo = info })
+                using (var xdotool = new Running("xdotool", arguments, new Dictionary<string, string>()))
                 {
-                    process.OutputDataReceived += (sender, e) => { };
-                    process.ErrorDataReceived += (sender, e) => { if (e.Data != null) lock (errors) errors.AppendLine(e.Data); };
-                    process.Start();
-                    process.BeginOutputReadLine();
-                    process.BeginErrorReadLine();
-                    if (!process.WaitForExit(30000))
+                    if (!xdotool.WaitExit())
                     {
-                        try { process.Kill(); } catch (Exception) when (process.HasExited) { }
                         return -1;
                     }
-                    process.WaitForExit();
-                    bool dropped;
-                    lock (errors) dropped = errors.ToString().Contains("Can't open display");
-                    if (process.ExitCode != 0 && dropped && attempt < 5)
+                    if (xdotool.ExitCode != 0 && xdotool.Output.Contains("Can't open display") && attempt < 5)
                     {
                         Thread.Sleep(200);
                         continue;
                     }
-                    return process.ExitCode;
+                    return xdotool.ExitCode;
                 }
             }
         }
