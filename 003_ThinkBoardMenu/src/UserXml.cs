@@ -207,8 +207,8 @@ namespace ThinkBoardMenu
                     }
                 }
 
-                // tempXmlの最後に到達していることをチェック
-                if (fsTempSetting.ReadByte() != -1)
+                // 不一致がなければ、tempXmlの最後に到達していることをチェック
+                if (ret || fsTempSetting.ReadByte() != -1)
                 {
                     ret = true;
                 }
