@@ -130,7 +130,17 @@ namespace ThinkBoardMenu
             FileStream fsFileA = new FileStream(this.UserSettingXml, FileMode.Open);
             // Both opens use FileMode.Open and sit outside the try, so a missing file throws to
             // the caller instead of returning false.
-            FileStream fsFileB = new FileStream(this.TempSettingXml, FileMode.Open);
+            FileStream fsFileB;
+            try
+            {
+                fsFileB = new FileStream(this.TempSettingXml, FileMode.Open);
+            }
+            catch
+            {
+                // 開いたユーザー設定ファイルを閉じてから呼び出し元に返す
+                fsFileA.Close();
+                throw;
+            }
 
             try
             {

@@ -175,7 +175,17 @@ namespace ThinkBoardMenu
             // Both files must exist. A missing file throws here, before the try, so the exception
             // reaches the caller instead of the empty catch below.
             System.IO.FileStream fsUserSetting = new FileStream(UserSettingXml, FileMode.Open);
-            System.IO.FileStream fsTempSetting = new FileStream(TempSettingXml, FileMode.Open);
+            System.IO.FileStream fsTempSetting;
+            try
+            {
+                fsTempSetting = new FileStream(TempSettingXml, FileMode.Open);
+            }
+            catch
+            {
+                // 開いたユーザー設定情報ファイルを閉じてから呼び出し元に返す
+                fsUserSetting.Close();
+                throw;
+            }
 
             try
             {
