@@ -203,12 +203,12 @@ namespace TBExec
                 // フォルダが無い場合、規定の場所に飛ばす
                 if (Directory.Exists(thinkBoard.SaveDirConfig.DefaultSavePath))
                 {
-                    MessageBox.Show("前回保存したフォルダがありません。\n通常の保存先を開きます。", "ThinkBoard SchoolSet", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show("前回保存したフォルダがありません。\n通常の保存先を開きます。", Common.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     path = thinkBoard.SaveDirConfig.DefaultSavePath;
                 }
                 else
                 {
-                    MessageBox.Show("前回保存したフォルダがありません。\nマイドキュメントを開きます。", "ThinkBoard SchoolSet", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show("前回保存したフォルダがありません。\nマイドキュメントを開きます。", Common.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 }
             }
@@ -329,7 +329,7 @@ namespace TBExec
             }
 
             // 録画時間
-            if (arg.RecordSec > 0 && arg.RecordSec <= 60 * 59)
+            if (arg.RecordSec > 0 && arg.RecordSec <= TBParameter.RecordSecMax)
             {
                 thinkBoard.Parameter.RecordSec = arg.RecordSec;
             }

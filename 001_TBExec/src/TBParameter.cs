@@ -117,11 +117,11 @@ namespace TBExec
             {
                 // The general edition ignores every property, including SaveName and RecordSec,
                 // and always passes no options.
-                case "LSST":
+                case Common.ProductTypeLSST:
                     // generalモードでは起動パラメータは使用しない
                     strParam = "";
                     break;
-                case "LSSS":
+                case Common.ProductTypeLSSS:
                     // 学生モード（録画系起動パラメータ）を使用
                     strParam = studentParameterString();
                     break;
