@@ -31,10 +31,10 @@ namespace TBExec
         private static extern IntPtr CreateToolhelp32Snapshot(uint dwFlags, uint th32ProcessID);
 
         [DllImport("kernel32.dll")]
-        private static extern bool Process32First(IntPtr hSnapshot, ref LPPROCESSENTRY32 lppe);
+        private static extern bool Process32First(IntPtr hSnapshot, ref PROCESSENTRY32 lppe);
 
         [DllImport("kernel32.dll")]
-        private static extern bool Process32Next(IntPtr hSnapshot, ref LPPROCESSENTRY32 lppe);
+        private static extern bool Process32Next(IntPtr hSnapshot, ref PROCESSENTRY32 lppe);
 
         [DllImport("kernel32.dll")]
         private static extern bool CloseHandle(IntPtr hObject);
@@ -43,7 +43,7 @@ namespace TBExec
         /// The field layout must match the native PROCESSENTRY32 structure, because dwSize is set
         /// from Marshal.SizeOf and the API checks it.
         /// </summary>
-        private struct LPPROCESSENTRY32
+        private struct PROCESSENTRY32
         {
             public int dwSize;
             public int cntUsage;
@@ -80,8 +80,8 @@ namespace TBExec
                 handle = CreateToolhelp32Snapshot(TH32CS_SNAPPROCESS, 0);
                 if (handle != IntPtr.Zero)
                 {
-                    LPPROCESSENTRY32 pEntry;
-                    pEntry = new LPPROCESSENTRY32();
+                    PROCESSENTRY32 pEntry;
+                    pEntry = new PROCESSENTRY32();
                     // The native call rejects an entry whose size field is not set to the struct
                     // size.
                     pEntry.dwSize = Marshal.SizeOf(pEntry);
